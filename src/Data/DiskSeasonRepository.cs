@@ -70,8 +70,7 @@ namespace AjaxLoadedGridEditing.Data
             if (cached == null)
                 return 0;
 
-            AutoMapper.Mapper.CreateMap<Season, Season>();
-            AutoMapper.Mapper.Map(toUpdate, cached);
+            new AutoMapper.MapperConfiguration(cfg => cfg.CreateMap<Season, Season>()).CreateMapper().Map(toUpdate, cached);
 
             SaveSeasons();
 
@@ -104,7 +103,7 @@ namespace AjaxLoadedGridEditing.Data
 
         public IQueryable<GameWeek> GameWeeks(Season season)
         {
-            List<GameWeek> gameWeeks =  GetSeasonGameWeeks(season.SeasonId);
+            List<GameWeek> gameWeeks =  GetSeasonGameWeeks(season.SeasonId) ?? new List<GameWeek>();
 
             return gameWeeks.AsQueryable<GameWeek>();
         }
@@ -114,18 +113,12 @@ namespace AjaxLoadedGridEditing.Data
         public int Insert(GameWeek gameWeek)
         {
             List<GameWeek> seasonGameWeeks = GetSeasonGameWeeks(gameWeek.SeasonId);
-            int maxId = 1;
-            if (seasonGameWeeks != null && seasonGameWeeks.Count() > 0)
+            // ids are unique over all seasons
+            int maxId = _gameWeeks.SelectMany(gw => gw).Select(gw => gw.GameWeekId).DefaultIfEmpty().Max() + 1;
+            if (seasonGameWeeks == null)
             {
-                maxId = seasonGameWeeks.Select(gw => gw.GameWeekId).Max() + 1;
-            }
-            else
-            {
-                if (seasonGameWeeks == null)
-                {
-                    seasonGameWeeks = new List<GameWeek>();
-                    _gameWeeks.Add(seasonGameWeeks);
-                }
+                seasonGameWeeks = new List<GameWeek>();
+                _gameWeeks.Add(seasonGameWeeks);
             }
             gameWeek.GameWeekId = maxId;
             seasonGameWeeks.Add(gameWeek);
@@ -140,8 +133,7 @@ namespace AjaxLoadedGridEditing.Data
             GameWeek cached = FindGameWeekById(gameWeek.GameWeekId);
             if (cached != null)
             {
-                AutoMapper.Mapper.CreateMap<GameWeek, GameWeek>();
-                AutoMapper.Mapper.Map(gameWeek, cached);
+                new AutoMapper.MapperConfiguration(cfg => cfg.CreateMap<GameWeek, GameWeek>()).CreateMapper().Map(gameWeek, cached);
 
                 SaveGameWeeks(gameWeek.SeasonId);
 
@@ -254,9 +246,8 @@ namespace AjaxLoadedGridEditing.Data
         #region GameWeek Repository methods
         private void SaveGameWeeks(int seasonId)
         {
-            List<GameWeek> gameWeeks = GetSeasonGameWeeks(seasonId);
-            if (gameWeeks == null || gameWeeks.Count < 1)
-                return;
+            // a season whose last week is deleted keeps an empty file
+            List<GameWeek> gameWeeks = GetSeasonGameWeeks(seasonId) ?? new List<GameWeek>();
 
             // currently UI update all the weeks for a season
             // so no need to serialize to check for each week's existence
