@@ -1,0 +1,1 @@
+<%@ Application Inherits="AjaxLoadedGridEditing.MvcApplication" Language="C#" %>
