@@ -52,66 +52,66 @@
     function cancel() {
         if (!editing) return;
         editing.editor.remove();
-        if (editing.row.hasAttribute('data-id')) {
-            editing.row.querySelectorAll('td').forEach(function (cell, i) { cell.innerHTML = editing.cells[i]; });
-        } else {
+        if (editing.id) {
+            editing.cells.forEach(function (html, i) { editing.row.cells[i].innerHTML = html; });
+        } else if (editing.row) {
             editing.row.remove();
         }
         editing = null;
     }
 
-    // Opens the editor of the mode that the grid was drawn with, for a row or, with no id, a new one.
+    // Opens the editor of the mode that the grid was drawn with, for a row or, with none, a new week.
     function edit(grid, row) {
         cancel();
         var editor = grid.querySelector('.editor').cloneNode(true), mode = grid.getAttribute('data-mode');
-        var inputs = editor.querySelectorAll('input, select'), id = row.getAttribute('data-id');
-        editing = { row: row, editor: editor, cells: Array.prototype.map.call(row.cells, function (cell) { return cell.innerHTML; }) };
+        var inputs = editor.querySelectorAll('input, select'), tbody = grid.querySelector('tbody');
+        editing = { grid: grid, row: row, id: row && row.getAttribute('data-id'), editor: editor, inputs: inputs };
         editor.hidden = false;
-        editor.querySelector(id ? '.Insert' : '.Update').remove();
-        if (id) {
+        editor.querySelector(editing.id ? '.Insert' : '.Update').remove();
+        if (row) {
+            editing.cells = Array.prototype.map.call(row.cells, function (cell) { return cell.innerHTML; });
             inputs[0].value = row.cells[0].textContent;
             inputs[1].value = row.cells[1].textContent;
             inputs[2].selectedIndex = Array.prototype.findIndex.call(inputs[2].options, function (o) { return o.text === row.cells[2].textContent; });
             inputs[3].value = row.cells[3].textContent;
         }
         if (mode === 'InLine') {
+            if (!row) {
+                row = editing.row = tbody.insertRow(1);
+                for (var i = 0; i < 5; i++) row.insertCell();
+            }
             inputs.forEach(function (input, i) { row.cells[i].innerHTML = ''; row.cells[i].appendChild(input); });
             row.cells[4].innerHTML = '';
             row.cells[4].appendChild(editor);
             editor.querySelectorAll('label').forEach(function (label) { label.remove(); });
         } else if (mode === 'InForm') {
-            var formRow = grid.querySelector('tbody').insertRow(row.sectionRowIndex + 1);
-            var cell = formRow.insertCell();
+            editing.editor = tbody.insertRow(row ? row.sectionRowIndex + 1 : 1);
+            var cell = editing.editor.insertCell();
             cell.colSpan = 5;
             cell.appendChild(editor);
-            editing.editor = formRow;
         } else {
             editor.className = 'popup';
             document.body.appendChild(editor);
         }
-        editing.inputs = inputs;
     }
 
-    function save(grid) {
-        var form = new URLSearchParams(), id = editing.row.getAttribute('data-id');
+    function save() {
+        var form = new URLSearchParams(), grid = editing.grid;
         fields.forEach(function (field, i) { form.append(field, editing.inputs[i].value); });
         form.set('GameStartTimeET', form.get('GameWeekSunday') + ' ' + form.get('GameStartTimeET'));
-        send(grid, home + (id ? '_SaveAjax/' + id : '_InsertAjax?seasonId=') + grid.getAttribute('data-season'), form);
+        send(grid, home + (editing.id ? '_SaveAjax/' + editing.id : '_InsertAjax?seasonId=' + grid.getAttribute('data-season')), form);
     }
 
     document.addEventListener('click', function (e) {
         var button = e.target.closest('button');
-        var grid = button && (button.closest('.grid') || editing && editing.row.closest('.grid'));
-        if (!grid) return;
-        var row = button.closest('tr'), action = button.classList[0];
-        if (button.closest('.editor, .popup')) {
-            if (action === 'Cancel') cancel(); else save(grid);
+        var grid = button && button.closest('.grid');
+        var row = button && button.closest('tr'), action = button && button.classList[0];
+        if (button && button.closest('.editor, .popup')) {
+            if (action === 'Cancel') cancel(); else save();
+        } else if (!grid) {
+            return;
         } else if (action === 'Insert') {
-            var newRow = grid.querySelector('tbody tr[hidden]').cloneNode(true);
-            newRow.hidden = false;
-            newRow.cells[4].innerHTML = '';
-            grid.querySelector('tbody').insertBefore(newRow, grid.querySelector('tbody tr:not([hidden])'));
-            edit(grid, newRow);
+            edit(grid, null);
         } else if (action === 'Refresh') {
             var first = grid.querySelector('tbody tr[data-id]');
             if (first) send(grid, home + '_SelectAjax/' + first.getAttribute('data-id'));
