@@ -75,7 +75,7 @@ namespace AjaxLoadedGridEditing.Tests
 
         public void Dispose()
         {
-            Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+            Process.Start("bash", "-c \"kill -TERM " + process.Id + "\"").WaitForExit();
             process.WaitForExit(30000);
         }
     }
