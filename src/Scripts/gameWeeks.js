@@ -1,7 +1,6 @@
 // The season picker and the game weeks grid of the home page; the grid may be loaded later by Ajax,
 // so every handler is bound to the document.
 (function () {
-    var fields = ['WeekNumber', 'GameWeekSunday', 'DaysFirstGamePriorToSunday', 'GameStartTimeET'];
     var editing = null, home = '/Home/';
 
     function showError(text) {
@@ -97,7 +96,7 @@
 
     function save() {
         var form = new URLSearchParams(), grid = editing.grid;
-        fields.forEach(function (field, i) { form.append(field, editing.inputs[i].value); });
+        editing.inputs.forEach(function (input) { form.append(input.name, input.value); });
         form.set('GameStartTimeET', form.get('GameWeekSunday') + ' ' + form.get('GameStartTimeET'));
         send(grid, home + (editing.id ? '_SaveAjax/' + editing.id : '_InsertAjax?seasonId=' + grid.getAttribute('data-season')), form);
     }
