@@ -105,7 +105,7 @@ namespace AjaxLoadedGridEditing.Tests
         public void AboutAndErrorPages()
         {
             Assert.Contains("<h2>About</h2>", site.Get("Home/About"));
-            HttpResponseMessage error = site.Send("Home/_DeleteAjax/99999");
+            HttpResponseMessage error = site.Send("Home/_InsertAjax");
             Assert.Equal(HttpStatusCode.InternalServerError, error.StatusCode);
             Assert.Contains("Sorry, an error occurred", error.Content.ReadAsStringAsync().Result);
         }
@@ -160,6 +160,7 @@ namespace AjaxLoadedGridEditing.Tests
             GridResult result = site.Post<GridResult>("Home/_SelectAjax/20");
             Assert.Equal(17, result.total);
             Assert.Equal(Enumerable.Range(2, 17), result.data.Select(w => w.WeekNumber));
+            Assert.Equal(HttpStatusCode.NotFound, site.Send("Home/_SelectAjax/99999").StatusCode);
         }
 
         [Fact]
@@ -171,6 +172,7 @@ namespace AjaxLoadedGridEditing.Tests
             GameWeek saved = new SeasonService().FindGameWeekById(20);
             Assert.Equal(new DateTime(2011, 9, 25, 20, 30, 0), saved.GameStartTimeET);
             Assert.Equal(3, saved.WeekNumber);
+            Assert.Equal(HttpStatusCode.NotFound, site.Send("Home/_SaveAjax/99999", "WeekNumber", "3").StatusCode);
         }
 
         [Fact]
@@ -188,6 +190,7 @@ namespace AjaxLoadedGridEditing.Tests
         {
             Assert.Equal(16, site.Post<GridResult>("Home/_DeleteAjax/20").total);
             Assert.Null(new SeasonService().FindGameWeekById(20));
+            Assert.Equal(HttpStatusCode.NotFound, site.Send("Home/_DeleteAjax/20").StatusCode);
         }
     }
 }

@@ -94,6 +94,10 @@ namespace AjaxLoadedGridEditing.Controllers
         public ActionResult _SelectAjax(int id)
         {
             GameWeek gameWeek = GameWeekRepository.FindGameWeekById(id);
+            if (gameWeek == null)
+            {
+                return HttpNotFound();
+            }
             IQueryable<GameWeek> gameWeeks = GetSeasonGameWeeks(gameWeek).OrderBy(g => g.WeekNumber);
             return View(new GridModel(gameWeeks));
         }
@@ -103,6 +107,10 @@ namespace AjaxLoadedGridEditing.Controllers
         public ActionResult _SaveAjax(int id)
         {
             GameWeek gameWeek = GameWeekRepository.FindGameWeekById(id);
+            if (gameWeek == null)
+            {
+                return HttpNotFound();
+            }
 
             TryUpdateModel(gameWeek);
 
@@ -139,6 +147,10 @@ namespace AjaxLoadedGridEditing.Controllers
             if (gameWeek != null)
             {
                 GameWeekRepository.Delete(gameWeek);
+            }
+            else
+            {
+                return HttpNotFound();
             }
 
             IQueryable<GameWeek> gameWeeks = GetSeasonGameWeeks(gameWeek);
