@@ -7,9 +7,9 @@ using AjaxLoadedGridEditing.Models;
 
 namespace AjaxLoadedGridEditing.Data
 {
-    public class DiskSeasonRepository : ISeasonRepository, IDPMRSRRepository<Season>
+    public class DiskSeasonRepository : ISeasonRepository, IDPMRepository<Season>
     {
-        // IDPMRSRRepository
+        // IDPMRepository
         List<Season> _seasons;
         string _seasonRepository;
 
@@ -42,7 +42,7 @@ namespace AjaxLoadedGridEditing.Data
                 LoadGameWeeks(initialRepositoryPath);
         }
 
-        #region IDPMRSRRepository
+        #region IDPMRepository
 
         public Season FindByFullName(string fullName)
         {
@@ -186,7 +186,7 @@ namespace AjaxLoadedGridEditing.Data
 
         #endregion
 
-        #region IDPMRSRRepository
+        #region IDPMRepository
         private void SaveSeasons()
         {
             using (TextWriter writer = new StreamWriter(_seasonRepository))

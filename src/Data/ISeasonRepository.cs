@@ -7,7 +7,7 @@ namespace AjaxLoadedGridEditing.Data
     /// Adds game week operations to the generic season repository, so one store owns both entities
     /// and their SeasonId link.
     /// </summary>
-    public interface ISeasonRepository : IDPMRSRRepository<Season>
+    public interface ISeasonRepository : IDPMRepository<Season>
     {
         Season FindByFullName(string fullName);
         IQueryable<GameWeek> GameWeeks(Season season);

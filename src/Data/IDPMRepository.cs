@@ -5,7 +5,7 @@ namespace AjaxLoadedGridEditing.Data
     /// <summary>
     ///  interface for Data Persistence Manipulation  Repositories
     /// </summary>
-    public interface IDPMRSRRepository<T> where T : class
+    public interface IDPMRepository<T> where T : class
     {
         /// <summary>
         /// The returned query can be composed further before it runs.
