@@ -11,7 +11,7 @@ namespace AjaxLoadedGridEditing.Data
     {
         // IDPMRepository
         List<Season> _seasons;
-        string _seasonRepository;
+        string _seasonRepositoryFile;
 
         // IGameWeekRepository
         List<List<GameWeek>> _gameWeeks;
@@ -22,8 +22,8 @@ namespace AjaxLoadedGridEditing.Data
 
             string initialRepositoryPath = repositoryPath.Trim() + Path.DirectorySeparatorChar;
             string seasonPath         = "SeasonRespository.xml";
-            _seasonRepository = initialRepositoryPath + seasonPath.Trim();
-            if (!File.Exists(_seasonRepository))
+            _seasonRepositoryFile = initialRepositoryPath + seasonPath.Trim();
+            if (!File.Exists(_seasonRepositoryFile))
             {
                 SetupSeasons(initialRepositoryPath);
                 SaveSeasons();
@@ -175,9 +175,9 @@ namespace AjaxLoadedGridEditing.Data
         public GameWeek FindGameWeekById(int gameWeekId)
         {
             GameWeek gameWeek = null;
-            foreach (List<GameWeek> season in _gameWeeks)
+            foreach (List<GameWeek> seasonGameWeeks in _gameWeeks)
             {
-                gameWeek = season.Find(g => g.GameWeekId == gameWeekId);
+                gameWeek = seasonGameWeeks.Find(g => g.GameWeekId == gameWeekId);
                 if (gameWeek != null)
                     break;
             }
@@ -189,7 +189,7 @@ namespace AjaxLoadedGridEditing.Data
         #region IDPMRepository
         private void SaveSeasons()
         {
-            using (TextWriter writer = new StreamWriter(_seasonRepository))
+            using (TextWriter writer = new StreamWriter(_seasonRepositoryFile))
             {
                 var serializer = new XmlSerializer(typeof(List<Season>));
                 serializer.Serialize(writer, _seasons);
@@ -201,7 +201,7 @@ namespace AjaxLoadedGridEditing.Data
             XmlSerializer serializer = new XmlSerializer(typeof(List<Season>));
             List<Season> seasons;
 
-            using (TextReader reader = new StreamReader(_seasonRepository))
+            using (TextReader reader = new StreamReader(_seasonRepositoryFile))
             {
                 seasons = (List<Season>)serializer.Deserialize(reader);
             }
@@ -268,11 +268,11 @@ namespace AjaxLoadedGridEditing.Data
         {
             List<GameWeek> seasonGames = null;
 
-            foreach (List<GameWeek> gameWeek in _gameWeeks)
+            foreach (List<GameWeek> seasonGameWeeks in _gameWeeks)
             {
-                if (gameWeek.Count > 0 && gameWeek.ElementAt(0).SeasonId == seasonId)
+                if (seasonGameWeeks.Count > 0 && seasonGameWeeks.ElementAt(0).SeasonId == seasonId)
                 {
-                    seasonGames = gameWeek;
+                    seasonGames = seasonGameWeeks;
                     break;
                 }
             }
@@ -322,12 +322,12 @@ namespace AjaxLoadedGridEditing.Data
 
         private void SaveGameWeeks()
         {
-            foreach (List<GameWeek> gameWeek in _gameWeeks)
+            foreach (List<GameWeek> seasonGameWeeks in _gameWeeks)
             {
-                if (gameWeek.Count > 0)
+                if (seasonGameWeeks.Count > 0)
                 {
                     // all game weeks per season
-                    SaveGameWeeks(gameWeek.ElementAt(0).SeasonId);
+                    SaveGameWeeks(seasonGameWeeks.ElementAt(0).SeasonId);
                 }
             }
         }
@@ -349,14 +349,14 @@ namespace AjaxLoadedGridEditing.Data
                     try
                     {
                         var serializer = new XmlSerializer(typeof(List<GameWeek>));
-                        List<GameWeek> gameWeek = null;
+                        List<GameWeek> seasonGameWeeks = null;
                         using (TextReader reader = new StreamReader(repositoryFile))
                         {
-                            gameWeek = (List<GameWeek>)serializer.Deserialize(reader);
+                            seasonGameWeeks = (List<GameWeek>)serializer.Deserialize(reader);
                         }
-                        if (gameWeek != null)
+                        if (seasonGameWeeks != null)
                         {
-                            _gameWeeks.Add(gameWeek);
+                            _gameWeeks.Add(seasonGameWeeks);
                         }
 
                     }
