@@ -82,11 +82,11 @@ namespace AjaxLoadedGridEditing.Controllers
         [GridAction]
         public ActionResult SeasonGameWeeks(int? seasonId)
         {
-            int? sId = seasonId == null ? 0 : seasonId.Value;
+            int sId = seasonId ?? 0;
             SetModeType(null, null);
             ViewData["seasonId"] = sId;
 
-            return PartialView("_GameWeeksGrid", GetSeasonGameWeeks((int)sId));
+            return PartialView("_GameWeeksGrid", GetSeasonGameWeeks(sId));
         }
 
 
