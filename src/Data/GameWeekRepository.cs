@@ -30,8 +30,8 @@ namespace AjaxLoadedGridEditing.Data
             List<GameWeekViewModel> gameWeekViewModelsList = new List<GameWeekViewModel>();
             // The same Seasons query is enumerated by the loop and also handed to every view
             // model, so each reader may run it again.
-            IQueryable<Season> Seasons = SeasonService.Seasons();
-            foreach(Season season in Seasons)
+            IQueryable<Season> seasons = SeasonService.Seasons();
+            foreach(Season season in seasons)
             {
                 // Deferred query: it is not run here, so the weeks are fetched and sorted by
                 // WeekNumber only when the view model's GameWeeks is enumerated.
@@ -40,15 +40,14 @@ namespace AjaxLoadedGridEditing.Data
                                      select g;
                 var gameWeekViewModel = new GameWeekViewModel()
                 {
-                    Seasons = Seasons,
+                    Seasons = seasons,
                     ThisSeason = season,
                     GameWeeks = theseGameWeeks
                 };
                 gameWeekViewModelsList.Add(gameWeekViewModel);
             }
             // With no seasons this returns an empty queryable, never null.
-            IQueryable<GameWeekViewModel> gameWeekViewModelsIQueryable = gameWeekViewModelsList.AsQueryable<GameWeekViewModel>();
-            return gameWeekViewModelsIQueryable;
+            return gameWeekViewModelsList.AsQueryable<GameWeekViewModel>();
         }
 
         public int Insert(GameWeek gameWeek)
